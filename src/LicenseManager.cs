@@ -126,7 +126,7 @@ namespace pRoMiSeLicenseLib
 
             if (szDeviceUDID[i] >= 'A') //pattern
             {
-                deviceid_series[i] = (int)(szDeviceUDID[i] - 65) % 10;
+                deviceid_series[i] = (szDeviceUDID[i] - 65) % 10;
                 szDeviceKeyCode += deviceid_series[i]; //pattern
             }
             else
